@@ -192,6 +192,7 @@ namespace BelneVel.VarStatKey
 					}
 					throw new VarStatKeyException("Creating   SetInfo  failed", e);
 				}
+				currentValue = Value;
 			}
 		}
 
@@ -285,8 +286,8 @@ namespace BelneVel.VarStatKey
 		void SetKernelVariable( int nValue )
 		{
 			if( krlVariable != null ) {
-				// Compares against the last value reported by the Changed event, not the kernel; a
-				// write equal to that cached value is skipped.
+				// Compares against the value read at binding or last reported by the Changed event,
+				// not the kernel; a write equal to that cached value is skipped.
 				if( currentValue!=nValue ) {
 					try {
 						krlVariable.RawValue = nValue;
@@ -303,8 +304,8 @@ namespace BelneVel.VarStatKey
 		/// <summary>
 		void OnSetInfo(object sender, System.EventArgs ea)
 		{
-			// currentValue is updated only here, from the variable's Changed event, so a step
-			// written by SetKernelVariable is not reflected until that event arrives.
+			// currentValue is read at binding and updated here, from the variable's Changed event,
+			// so a step written by SetKernelVariable is not reflected until that event arrives.
 			currentValue = krlVariable.ConvertToInt32(false);
 			Text = krlVariable.RawValue.ToString();
 			RaiseValueChanged();
@@ -316,9 +317,7 @@ namespace BelneVel.VarStatKey
 		void IncrementKernelVar()
 		{
 			try {
-				// Steps from the cached value, so a press before any Changed event starts from 0;
-				// e.g. with range 5..10 a right press writes nothing, since 0 < 10 gives 1, but
-				// the write is attempted and then rejected only by the kernel if at all.
+				// Steps from the cached value, read at binding and kept by the Changed event.
 				int tmp = currentValue;
 				// Increment stops at maxValue; it does not call CheckRange, and a failure in the
 				// write is only traced, never thrown to the caller.
