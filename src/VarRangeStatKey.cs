@@ -126,6 +126,7 @@ namespace BelneVel.VarStatKey
 							// The name is cleared so a later SetModel does not retry a variable
 							// the kernel rejected.
 							krlVariableName = "";
+							krlVariable = null;
 							throw new VarStatKeyException(
 								"Defined Kernel Var " + value + " is unknown", e);
 						}
