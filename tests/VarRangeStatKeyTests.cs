@@ -101,7 +101,11 @@ namespace BelneVel.VarStatKey.Tests
 		[Fact]
 		public void StepStopsAtRange()
 		{
-			Bind(5);
+			counter.RawValue = 4;
+			key.KernelVar = "COUNTER";
+			key.SetModel(model);
+			key.KeyDown(true);
+			Assert.Equal(5, counter.RawValue);
 			key.KeyDown(true);
 			Assert.Equal(5, counter.RawValue);
 			counter.RawValue = 0;
@@ -113,7 +117,11 @@ namespace BelneVel.VarStatKey.Tests
 		public void ValueWritesWithinRange()
 		{
 			Assert.Equal(0, key.Value);
-			Bind(1);
+			counter.RawValue = 3;
+			key.KernelVar = "COUNTER";
+			key.SetModel(model);
+			key.Value = 0;
+			Assert.Equal(0, counter.RawValue);
 			key.Value = 4;
 			Assert.Equal(4, counter.RawValue);
 			System.ApplicationException e = Assert.ThrowsAny<System.ApplicationException>(() => key.Value = 6);
