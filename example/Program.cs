@@ -24,6 +24,7 @@ namespace BelneVel.VarStatKey.Example
 			key.ValueChanged += delegate {
 				System.Console.WriteLine("COUNTER = " + key.Value);
 			};
+			// The kernel reports the starting value, so the button shows it and it is printed.
 			counter.RawValue = counter.RawValue;
 
 			System.Windows.Forms.Form form = new System.Windows.Forms.Form();
